@@ -1,0 +1,53 @@
+using Architecture;
+using Notifications;
+using TMPro;
+using UnityEngine;
+using UnityEngine.UI;
+using Zenject;
+
+/// <summary>
+/// Builds what a scene and a prefab file hold: a notification view prefab, and a panel that the
+/// container injects before it awakes.
+/// </summary>
+public static class NotificationsScene
+{
+    public static NotificationsPanelUI Build(DiContainer container, string placeName, int viewStackLimit,
+        float defaultNotificationDestroyTimerSec)
+    {
+        // A prefab lives outside the running scene, so it never awakes; its copies do.
+        var prefabs = new GameObject("Prefabs");
+        prefabs.SetActive(false);
+        var viewObject = new GameObject("NotificationView");
+        viewObject.transform.SetParent(prefabs.transform);
+        viewObject.AddComponent<ViewMono>();
+        var view = viewObject.AddComponent<NotificationBaseView>();
+        SetField(view, "TitleTMP", AddChild(viewObject, "Title").AddComponent<TextMeshProUGUI>());
+        SetField(view, "DescTMP", AddChild(viewObject, "Description").AddComponent<TextMeshProUGUI>());
+        SetField(view, "IconImage", AddChild(viewObject, "Icon").AddComponent<Image>());
+
+        var panelObject = new GameObject("NotificationsPanel");
+        panelObject.SetActive(false);
+        var panel = panelObject.AddComponent<NotificationsPanelUI>();
+        SetField(panel, "NotificationPrefab", view);
+        SetField(panel, "notificationContentPanel", AddChild(panelObject, "Content"));
+        SetField(panel, "ViewStackLimit", viewStackLimit);
+        panel.PlaceName = placeName;
+        panel.DefaultNotificationDestroyTimerSec = defaultNotificationDestroyTimerSec;
+        container.Inject(panel);
+        panelObject.SetActive(true);
+        return panel;
+    }
+
+    private static GameObject AddChild(GameObject parent, string name)
+    {
+        var child = new GameObject(name);
+        child.transform.SetParent(parent.transform);
+        return child;
+    }
+
+    private static void SetField(object target, string name, object value)
+    {
+        target.GetType().GetField(name, System.Reflection.BindingFlags.Instance |
+                                        System.Reflection.BindingFlags.NonPublic).SetValue(target, value);
+    }
+}

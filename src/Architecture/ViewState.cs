@@ -1,0 +1,9 @@
+namespace Architecture
+{
+    public enum ViewState
+    {
+        Opened,
+        Closing,
+        Closed
+    }
+}
