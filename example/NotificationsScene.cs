@@ -2,6 +2,7 @@ using Architecture;
 using Notifications;
 using TMPro;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 using Zenject;
 
@@ -24,12 +25,16 @@ public static class NotificationsScene
         SetField(view, "TitleTMP", AddChild(viewObject, "Title").AddComponent<TextMeshProUGUI>());
         SetField(view, "DescTMP", AddChild(viewObject, "Description").AddComponent<TextMeshProUGUI>());
         SetField(view, "IconImage", AddChild(viewObject, "Icon").AddComponent<Image>());
+        view.OnNotificationClickedUE = new UnityEvent();
 
         var panelObject = new GameObject("NotificationsPanel");
         panelObject.SetActive(false);
         var panel = panelObject.AddComponent<NotificationsPanelUI>();
         SetField(panel, "NotificationPrefab", view);
-        SetField(panel, "notificationContentPanel", AddChild(panelObject, "Content"));
+        var content = AddChild(panelObject, "Content");
+        // A preview item left in the content panel, which the panel clears as it awakes.
+        AddChild(content, "Placeholder");
+        SetField(panel, "notificationContentPanel", content);
         SetField(panel, "ViewStackLimit", viewStackLimit);
         panel.PlaceName = placeName;
         panel.DefaultNotificationDestroyTimerSec = defaultNotificationDestroyTimerSec;

@@ -53,14 +53,13 @@ namespace Notifications
         public void Inject(INotificationSystem notificationSystem)
         {
             _notificationSystem = notificationSystem;
-            // Every view reacts to any notification update, not just its own, so each refreshes
-            // and restarts its timer.
             _notificationSystem.anyNotificationUpdated += NotificationUpdated;
         }
 
         private void NotificationUpdated(Notification obj)
         {
-            RefreshView();
+            if (obj == _notification)
+                RefreshView();
         }
 
         public void ClickNotification()
@@ -143,9 +142,10 @@ namespace Notifications
 
         public void RefreshView()
         {
-            // A refresh restarts the timer, and a view that is closing is reopened so updated
-            // content stays visible.
-            StartDestroyTimer().Forget();
+            // A refresh restarts the timer of an open view, and a view that is closing is reopened,
+            // which restarts it, so updated content stays visible.
+            if (ViewMono.IsOpened())
+                StartDestroyTimer().Forget();
 
             if (ViewMono.CurrentState == ViewState.Closing)
                 ViewMono.OpenAsync().Forget();
@@ -186,14 +186,14 @@ namespace Notifications
 
             if (IconImage != null)
             {
-                if (_notification.spriteName != null)
+                if (_notification.Sprite == null)
                 {
-                    DescTMP.gameObject.SetActive(false);
+                    IconImage.gameObject.SetActive(false);
                 }
                 else
                 {
-                    DescTMP.SetText(_notification.Description);
-                    DescTMP.gameObject.SetActive(true);
+                    IconImage.sprite = _notification.Sprite;
+                    IconImage.gameObject.SetActive(true);
                 }
             }
         }

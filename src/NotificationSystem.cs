@@ -72,8 +72,11 @@ namespace Notifications
                 Debug.LogWarning("Pushing same notification");
 
             PushedNotifications.Add(notification);
+            _lastPlace = notificationPlace;
 
-            return notificationPlace.PushNotification(notification);
+            var view = notificationPlace.PushNotification(notification);
+            anyNotificationPushed?.Invoke(notification);
+            return view;
         }
 
 
@@ -148,7 +151,6 @@ namespace Notifications
             if (!string.IsNullOrEmpty(name))
                 place = GetPlaceByName(name);
 
-            // _lastPlace is never set here, so the fallback in practice goes to the default place.
             if (place == null && _lastPlace != null)
                 place = _lastPlace;
 
