@@ -74,7 +74,7 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
             var map = new Dictionary<Object, Object>();
-            var source = original as GameObject ?? ((Component)(Object)original).gameObject;
+            var source = original as GameObject ?? (original as Component).gameObject;
             var copy = Clone(source, map);
             foreach (var pair in map)
             {
