@@ -79,11 +79,10 @@ namespace Notifications
                     StartDestroyTimer().Forget();
                     break;
 
-                // Closed is also entered right after creation, when no prior state was Opened or
-                // Closing, so the view is destroyed only after it has actually been shown.
+                // Closed is also entered right after creation, with no prior state, so the view is
+                // destroyed only when it is closed after that, whether open or still queued.
                 case ViewState.Closed when
-                    old == ViewState.Opened ||
-                    old == ViewState.Closing:
+                    old != null:
 
                     Destroy(gameObject);
                     break;

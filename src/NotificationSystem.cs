@@ -98,9 +98,9 @@ namespace Notifications
             if (PushedNotifications.Find(e => e == notification) != null)
             {
                 // All places are closed in parallel; places without a view for this notification
-                // do nothing.
+                // do nothing. A cancelled token stops the wait, not the closing already begun.
                 await UniTask.WhenAll(NotificationPlaces.Select(place =>
-                    CloseNotificationFromPlace(place, notification)));
+                    CloseNotificationFromPlace(place, notification))).AttachExternalCancellation(token);
             }
         }
 

@@ -217,6 +217,8 @@ public class NotificationsTests
         var inMain = _system.PushNotification(notification);
         var inSide = _system.PushNotification(notification, side);
         var notPushed = main.PushNotification(new Notification());
+        var queuedNotification = new Notification();
+        var queued = _system.PushNotification(queuedNotification, main);
         Frames(0.1f);
 
         _system.CloseNotificationFromPlace(side, notification).Forget();
@@ -224,11 +226,12 @@ public class NotificationsTests
         Assert.That(inSide == null && inMain.ViewMono.IsOpened());
 
         _system.CloseInstantly(notification);
+        _system.CloseInstantly(queuedNotification);
         _system.CloseInstantly(notPushed._notification);
         _system.CloseNotificationAsync(notPushed._notification, CancellationToken.None).Forget();
         Assert.That(inMain.ViewMono.CurrentState, Is.EqualTo(ViewState.Closed));
         Frames(0.1f);
-        Assert.That(inMain == null && notPushed.ViewMono.IsOpened());
+        Assert.That(inMain == null && queued == null && notPushed.ViewMono.IsOpened());
     }
 
     [Test]
