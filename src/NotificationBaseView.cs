@@ -56,9 +56,9 @@ namespace Notifications
             _notificationSystem.anyNotificationUpdated += NotificationUpdated;
         }
 
-        private void NotificationUpdated(Notification obj)
+        private void NotificationUpdated(Notification notification)
         {
-            if (obj == _notification)
+            if (notification == _notification)
                 RefreshView();
         }
 

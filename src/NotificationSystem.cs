@@ -38,11 +38,11 @@ namespace Notifications
             NotificationBaseView.Destroyed += ViewDestroyed;
         }
 
-        private void ViewDestroyed(NotificationBaseView obj)
+        private void ViewDestroyed(NotificationBaseView view)
         {
             // The notification stays tracked while it is still shown in more than one place.
-            if (!IsActiveInMultiplePlaces(obj._notification))
-                PushedNotifications.Remove(obj._notification);
+            if (!IsActiveInMultiplePlaces(view._notification))
+                PushedNotifications.Remove(view._notification);
         }
 
         public void Dispose()

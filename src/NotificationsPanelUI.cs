@@ -47,9 +47,9 @@ namespace Notifications
             _notificationSystem.RemovePlace(this);
         }
 
-        private void NotificationBaseViewDestroyed(NotificationBaseView obj)
+        private void NotificationBaseViewDestroyed(NotificationBaseView view)
         {
-            _allViews.Remove(obj);
+            _allViews.Remove(view);
         }
 
         private System.Collections.Generic.Queue<NotificationBaseView> _queuedStack =
