@@ -191,9 +191,9 @@ namespace Notifications
         {
             // Views are created through Instantiate, not the container, so the system is passed in
             // by hand.
-            var button = Instantiate(NotificationPrefab, notificationContentPanel.transform);
-            button.Inject(_notificationSystem);
-            return button.GetComponent<NotificationBaseView>();
+            var notificationBaseView = Instantiate(NotificationPrefab, notificationContentPanel.transform);
+            notificationBaseView.Inject(_notificationSystem);
+            return notificationBaseView;
         }
 
         public string GetPlaceName()
