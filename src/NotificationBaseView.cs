@@ -81,9 +81,7 @@ namespace Notifications
 
                 // Closed is also entered right after creation, with no prior state, so the view is
                 // destroyed only when it is closed after that, whether open or still queued.
-                case ViewState.Closed when
-                    old != null:
-
+                case ViewState.Closed when old != null:
                     Destroy(gameObject);
                     break;
             }
