@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Threading;
 using Cysharp.Threading.Tasks;
 using JetBrains.Annotations;
 
@@ -40,8 +41,7 @@ namespace Notifications
         /// Does nothing unless the notification was pushed through this system; otherwise closes it
         /// in every registered place.
         /// </summary>
-        UniTask CloseNotificationAsync(Notification controlledNotification,
-            System.Threading.CancellationToken token);
+        UniTask CloseNotificationAsync(Notification controlledNotification, CancellationToken token);
 
         void RemoveActiveNotification(Notification notification);
 

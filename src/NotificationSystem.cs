@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using Cysharp.Threading.Tasks;
 using JetBrains.Annotations;
 using UnityEngine;
@@ -93,7 +94,7 @@ namespace Notifications
                 .Select(p => p.GetNotificationViewPushedOrActive(notification)).ToList();
         }
 
-        public async UniTask CloseNotificationAsync(Notification notification, System.Threading.CancellationToken token)
+        public async UniTask CloseNotificationAsync(Notification notification, CancellationToken token)
         {
             if (PushedNotifications.Find(e => e == notification) != null)
             {

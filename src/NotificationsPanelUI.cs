@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using Architecture;
@@ -52,11 +53,9 @@ namespace Notifications
             _allViews.Remove(view);
         }
 
-        private System.Collections.Generic.Queue<NotificationBaseView> _queuedStack =
-            new System.Collections.Generic.Queue<NotificationBaseView>();
+        private Queue<NotificationBaseView> _queuedStack = new Queue<NotificationBaseView>();
 
-        private System.Collections.Generic.List<NotificationBaseView> _allViews =
-            new System.Collections.Generic.List<NotificationBaseView>();
+        private List<NotificationBaseView> _allViews = new List<NotificationBaseView>();
 
         public NotificationBaseView PushNotification(Notification notification)
         {
